@@ -1,0 +1,68 @@
+using BoardBaseClasses;
+using BoardClientLibrary;
+using BoardSharedStructures;
+using BoardUtilities;
+using BoardUtilities.Globalization;
+using System;
+using System.Security.Permissions;
+using System.Windows;
+using System.Xml.Serialization;
+using System.ComponentModel;
+
+namespace Procedures.Action
+{
+    /// <summary>
+    /// Exports the current screen to PDF. If FilePath is set, it overrides the screen's own PDF
+    /// path for this one run.
+    /// </summary>
+    [Serializable]
+    public class PDFExportAction : AbstractExportAction
+    {
+        public override string Name
+        {
+            get
+            {
+                return "Export screen to PDF";
+            }
+        }
+
+        protected override void InteractiveStep(ProcedureContext context)
+        {
+            if (BoardContext.Current.CurrentScreen != null)
+            {
+                // tempPath and changed let the screen's PDF path be put back after generation, so
+                // the override never sticks to the screen.
+                string tempPath = null;
+                bool changed = false;
+                // An empty FilePath keeps whatever PDF path the screen already has.
+                if (!String.IsNullOrEmpty(FilePath))
+                {
+                    tempPath = BoardContext.Current.CurrentScreen.SavePDFFilePath;
+                    BoardContext.Current.CurrentScreen.SavePDFFilePath = FilePath;
+                    changed = true;
+                }
+
+                DocumentGeneration.GeneratePDF(BoardContext.Current.CurrentScreen, this);
+
+                // The path is restored only when it was overridden. If GeneratePDF throws, this
+                // line is not reached and the screen keeps FilePath.
+                if (changed)
+                {
+                    BoardContext.Current.CurrentScreen.SavePDFFilePath = tempPath;
+                }
+            }
+        }
+
+        [XmlIgnore]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public override PrintType PrintType
+        {
+            get { return PrintType.PDF; }
+        }
+
+        protected override ProcedureActionResponse PostInteractiveStep(ProcedureContext context)
+        {
+            return new ProcedureActionResponse() { NextAction = context.Procedure.NextAction(this) };
+        }
+    }
+}
