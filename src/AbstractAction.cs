@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using BoardBaseClasses;
 using BoardServerInterface;
 using BoardSharedStructures;
-using BoardSharedStructures.Grouping;
 using BoardUtilities;
 using BoardUtilities.Globalization;
 using System.Xml.Serialization;

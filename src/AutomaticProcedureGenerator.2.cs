@@ -4,7 +4,6 @@ using System.Linq;
 using BoardBaseClasses;
 using BoardClientLibrary;
 using BoardSharedStructures;
-using BoardSharedStructures.Grouping;
 using BoardUtilities;
 
 namespace Procedures.Action

@@ -50,7 +50,7 @@ namespace Procedures.Action
 
                 // The loaded procedure is rewritten in place, gaining a leading group that selects
                 // each changed cell before running the original first group.
-                Procedure copiedProcedure = procedureDataByString.First.UpdateProcedureForDataEntryTrigger(dbName, changedCells, filters, entitiesByPage);             
+                Procedure copiedProcedure = procedureDataByString.First.UpdateProcedureForDataEntryTrigger(dbName, changedCells, filters, entitiesByPage, BoardContext.Current.GetDataDictionary);             
 
                 // The caller's container is passed so progress attaches to the data entry view;
                 // the final false matches every other call here.

@@ -10,7 +10,6 @@ using BoardUtilities.Globalization;
 
 using BoardServerInterface;
 using BoardBaseClasses;
-using BoardSilverlightSharedStructures;
 using BoardClientLibrary;
 using BoardCapsuleManager;
 
@@ -205,7 +204,7 @@ namespace Procedures.Action
                         // Changes the DatabaseName for each action
                         foreach (var group in proc.AdvancedObservableDataModel.ObservableDataModel)
                         {
-                            foreach (var p in group.ObservableCollection)
+                            foreach (var p in group.AdvancedObservableDataModel.ObservableDataModel)
                             {
                                 p.DatabaseName = dbName;
                             }
@@ -219,9 +218,7 @@ namespace Procedures.Action
                         xml = BoardServerInterface.BoardServerInterface.LoadDatabaseProcedure(dbName,
                             "Procedures/" + this.GetProcedureFileNameLight(ProcedureToExecute) + ".bpr");
                         var proc = SerializationHelper.DeserializeProcedureFromString(xml);
-                        // This call receives procedureToExecute while it is still null. The loaded
-                        // procedure is assigned only on the next line.
-                        CapsuleManager.CheckDatabaseProcedure(null, ProcedureToExecute, procedureToExecute);
+                        CapsuleManager.CheckDatabaseProcedure(null, ProcedureToExecute, proc);
                         procedureToExecute = proc;
                     }
                 }

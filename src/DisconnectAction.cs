@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Xml.Serialization;
-using ActiproSoftware.Windows.Controls.Ribbon;
 using BoardBaseClasses;
 using BoardClientLibrary;
 using BoardServerInterface;

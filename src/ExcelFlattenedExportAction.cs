@@ -1,11 +1,9 @@
 using System;
 using System.Windows;
 using System.Xml.Serialization;
-using ActiproSoftware.Windows.Controls.Ribbon;
 using BoardBaseClasses;
 using BoardClientLibrary;
 using BoardUtilities;
-using BoardUtilities.CloseExcel;
 using BoardUtilities.Globalization;
 using Procedures;
 using Procedures.Interfaces;

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using BoardBaseClasses;
 using BoardSharedStructures;
-using BoardSilverlightSharedStructures;
 using BoardUtilities;
 using BoardUtilities.Globalization;
 using Procedures;

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
+using BoardBaseClasses;
 using BoardServerInterface;
 using BoardUtilities;
 using BoardUtilities.Globalization;

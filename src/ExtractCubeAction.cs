@@ -6,7 +6,6 @@ using BoardServerInterface;
 using BoardSharedStructures;
 using BoardUtilities;
 using BoardUtilities.Globalization;
-using Exceptions = BoardUtilities.Exceptions;
 using Procedures;
 using Procedures.Action;
 using Procedures.Interfaces;

@@ -1,11 +1,11 @@
 using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
+using BoardBaseClasses;
 using BoardServerInterface;
 using BoardSharedStructures;
 using BoardUtilities;
 using BoardUtilities.Globalization;
-using Exceptions = BoardUtilities.Exceptions;
 using Procedures;
 using Procedures.Action;
 using Procedures.Interfaces;

@@ -2,7 +2,6 @@ using BoardBaseClasses;
 using BoardClientLibrary;
 using BoardServerInterface;
 using BoardSharedStructures;
-using BoardSilverlightSharedStructures;
 using BoardUtilities;
 using BoardUtilities.Globalization;
 using System;
@@ -11,7 +10,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Xml.Serialization;
-using BoardSharedStructures.BoardSpecific;
 
 namespace Procedures.Action
 {

@@ -8,7 +8,6 @@ using BoardUtilities.Globalization;
 using System.Xml.Serialization;
 using BoardBaseClasses;
 using BoardUtilities;
-using BoardUtilities.CloseExcel;
 
 namespace Procedures.Action {
 	[Serializable]

@@ -8,7 +8,6 @@ using BoardSharedStructures;
 using BoardUtilities.Globalization;
 using System.Xml.Serialization;
 using BoardUtilities;
-using BoardUtilities.CloseExcel;
 
 namespace Procedures.Action {
 	[Serializable]

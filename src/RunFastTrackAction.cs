@@ -4,7 +4,6 @@ using Procedures;
 using Procedures.Interfaces;
 using BoardBaseClasses;
 using BoardServerInterface;
-using BoardSharedStructures.Enums;
 using BoardUtilities;
 using System.Xml.Serialization;
 using BoardSharedStructures.FastTrack;

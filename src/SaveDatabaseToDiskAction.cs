@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
-using ActiproSoftware.Windows.Controls.Ribbon;
 using BoardBaseClasses;
 using BoardClientLibrary;
 using BoardServerInterface;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
 using BoardBaseClasses;
 using BoardClientLibrary;

@@ -9,7 +9,6 @@ using BoardSharedStructures;
 using BoardUtilities;
 using BoardUtilities.Globalization;
 using Procedures;
-using Procedures.Exceptions;
 using Procedures.Interfaces;
 
 namespace Procedures.Action
@@ -181,7 +180,7 @@ namespace Procedures.Action
                 if (!string.IsNullOrEmpty(value)
                     && value != base.DatabaseName
                     && Filters != null // we may not be initialized...
-                    && this.Filters.Selections.Contains(base.DatabaseName))
+                    && this.Filters.Selections.ContainsKey(base.DatabaseName))
                 {
                     List<UserSelection> ls = Filters.Selections[base.DatabaseName];
                     Filters.Selections.Remove(base.DatabaseName);

@@ -1,0 +1,9 @@
+using System;
+
+namespace BoardSharedStructures.FastTrack
+{
+    [Serializable]
+    public class FastTrackConfiguration
+    {
+    }
+}
