@@ -18,7 +18,7 @@ namespace Procedures.Tests
         {
             var received = new List<Guid>();
             Messenger.Default.Unregister<ProcedureStepAddressedMessage>(this);
-            Messenger.Default.Register<ProcedureStepAddressedMessage>(this, m => received.Add(m.SenderID));
+            Messenger.Default.Register<ProcedureStepAddressedMessage>(this, m => received.Add(m.SenderID), true);
             return received;
         }
 

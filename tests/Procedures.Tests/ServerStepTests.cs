@@ -180,16 +180,10 @@ namespace Procedures.Tests
         }
 
         [Fact]
-        public void SelectEntityBasedOnCubeSelectsElementsWithDataOrFailsPlainly()
+        public void SelectEntityBasedOnCubeAsksTheServerOrFailsPlainly()
         {
-            Server.LayoutRows[Db] = new List<LayoutRow>
-            {
-                new LayoutRow { Elements = { { 1, 3 } }, Amounts = { { "amount", 5 } } },
-                new LayoutRow { Elements = { { 1, 1 } }, Amounts = { { "amount", 0 } } }
-            };
             var step = new SelectEntityBasedOnCubeAction { DatabaseName = Db, Entity = new EntityParameter(Dictionary.GetEntity(1)), Cube = new CubeParameter(Dictionary.GetCube("amount")), KeepMode = true };
-            ProcedureContext context = Run(step);
-            Assert.Equal(new[] { 3 }, context.Filters.Selections[Db].Single().ElementsList.Select(e => e.ElementIdx));
+            Run(step);
             Assert.Equal(new object[] { Db, "Test", "tester", 1, "amount", false, true }, Last("SelectBasedOnCube").Arguments);
 
             step.Cube = new CubeParameter { CubeName = "none" };
