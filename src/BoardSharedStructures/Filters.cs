@@ -49,7 +49,8 @@ namespace BoardSharedStructures
 
         public UserSelectionMode Mode { get; set; }
 
-        public List<UserSelectionElement> ElementsList { get; set; } = new List<UserSelectionElement>();
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        public List<UserSelectionElement> ElementsList { get; } = new List<UserSelectionElement>();
 
         /// <summary>
         /// How many elements the screen counted as active under this selection.
@@ -63,7 +64,27 @@ namespace BoardSharedStructures
     [Serializable]
     public class ClientFilters
     {
-        public Dictionary<string, List<UserSelection>> Selections { get; set; } = new Dictionary<string, List<UserSelection>>();
+        /// <summary>
+        /// Written as SerializedSelections.
+        /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Dictionary<string, List<UserSelection>> Selections { get; } = new Dictionary<string, List<UserSelection>>();
+
+        /// <summary>
+        /// The selections in written form.
+        /// </summary>
+        public Hashtable SerializedSelections
+        {
+            get { return SerializableClientFilters.ToSelectHashtable(Selections); }
+            set
+            {
+                Selections.Clear();
+                foreach (KeyValuePair<string, List<UserSelection>> selections in SerializableClientFilters.FromSelectHashtable(value))
+                {
+                    Selections.Add(selections.Key, selections.Value);
+                }
+            }
+        }
 
         /// <summary>
         /// Not written with the filters; a context carries them as its SerializedPages.
@@ -177,6 +198,14 @@ namespace BoardSharedStructures
         }
 
         public ClientFilters Filters { get; set; }
+
+        /// <summary>
+        /// Selections in written form: a table of selection arrays by database.
+        /// </summary>
+        public static Hashtable ToSelectHashtable(Dictionary<string, List<UserSelection>> selections)
+        {
+            return new Hashtable(selections.ToDictionary(s => s.Key, s => (object)s.Value.ToArray()));
+        }
 
         /// <summary>
         /// Pages from their written form: a table of selection arrays by database.

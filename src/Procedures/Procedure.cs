@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Linq;
 
 namespace Procedures
@@ -34,12 +35,29 @@ namespace Procedures
     }
 
     /// <summary>
-    /// An ordered collection of model items.
+    /// An ordered collection of model items, written as the content of its owner.
     /// </summary>
     [Serializable]
     public class AdvancedObservableDataModel<T>
     {
-        public ObservableCollection<T> ObservableDataModel { get; set; } = new ObservableCollection<T>();
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        public ObservableCollection<T> ObservableDataModel { get; } = new ObservableCollection<T>();
+    }
+
+    /// <summary>
+    /// The groups of a procedure. Not generic, so that XAML can name it.
+    /// </summary>
+    [Serializable]
+    public class ProcedureDataModel : AdvancedObservableDataModel<ActionsGroup>
+    {
+    }
+
+    /// <summary>
+    /// The steps of a group. Not generic, so that XAML can name it.
+    /// </summary>
+    [Serializable]
+    public class ActionsGroupDataModel : AdvancedObservableDataModel<ISimpleAction>
+    {
     }
 
     /// <summary>
@@ -73,7 +91,7 @@ namespace Procedures
 
         public ProcedureWindowEnum ProcedureWindowEnum { get; set; }
 
-        public AdvancedObservableDataModel<ActionsGroup> AdvancedObservableDataModel { get; set; } = new AdvancedObservableDataModel<ActionsGroup>();
+        public ProcedureDataModel AdvancedObservableDataModel { get; set; } = new ProcedureDataModel();
 
         /// <summary>
         /// The first step of a group, or the step after the given one in its group; null at the
@@ -114,6 +132,6 @@ namespace Procedures
 
         public bool UnclearableAction => false;
 
-        public AdvancedObservableDataModel<ISimpleAction> AdvancedObservableDataModel { get; set; } = new AdvancedObservableDataModel<ISimpleAction>();
+        public ActionsGroupDataModel AdvancedObservableDataModel { get; set; } = new ActionsGroupDataModel();
     }
 }

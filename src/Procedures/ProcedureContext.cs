@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
+using System.ComponentModel;
 using BoardSharedStructures;
 
 namespace Procedures
@@ -54,7 +54,8 @@ namespace Procedures
 
         public ProcedureCallStack CallStack { get; set; } = new ProcedureCallStack();
 
-        public Dictionary<string, SerializableClientFilters> StoredSelections { get; set; } = new Dictionary<string, SerializableClientFilters>();
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        public Dictionary<string, SerializableClientFilters> StoredSelections { get; } = new Dictionary<string, SerializableClientFilters>();
 
         public string User { get; set; }
 
@@ -81,7 +82,7 @@ namespace Procedures
         /// </summary>
         public Hashtable SerializedPages
         {
-            get { return m_SerializedPages ?? new Hashtable(Filters.Pages.ToDictionary(p => p.Key, p => (object)p.Value.ToArray())); }
+            get { return m_SerializedPages ?? SerializableClientFilters.ToSelectHashtable(Filters.Pages); }
             set { m_SerializedPages = value; }
         }
 
