@@ -33,6 +33,9 @@ namespace BoardBaseClasses
 
         public Dispatcher UIDispatcher { get; set; }
 
+        /// <summary>
+        /// The client's main window. Typed object, so that its callers load where WPF is missing.
+        /// </summary>
         public object MainWindow => Application.Current?.MainWindow;
 
         /// <summary>

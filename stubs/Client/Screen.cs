@@ -1,14 +1,22 @@
 // Stand-in for a screen of the WPF client, which is not rebuilt here (see README): it keeps the
-// screen's selection, file paths and unsaved data entry, and a page designer without layouts.
+// screen's selection, file paths and unsaved data entry, and a page designer without layouts;
+// the current screen answers the pattern-based allocation message.
 using System;
 using System.Collections.Generic;
 using BoardSharedStructures;
+using GalaSoft.MvvmLight.Messaging;
 using Procedures;
+using ViewModelUtils;
 
 namespace BoardBaseClasses
 {
     public class Screen
     {
+        public Screen()
+        {
+            Messenger.Default.Register<PerformDataEntryBasedOnDXMessage>(this, AllocateBasedOnPattern);
+        }
+
         public Guid Guid { get; set; }
 
         public string ScreenName { get; set; }
@@ -40,6 +48,17 @@ namespace BoardBaseClasses
         {
             BoardServerInterface.BoardServerInterface.SaveDataEntry(ScreenName, container);
             UnsavedContainers.Remove(container);
+        }
+
+        /// <summary>
+        /// The current screen has the server allocate its data entry on the pattern of its data.
+        /// </summary>
+        void AllocateBasedOnPattern(PerformDataEntryBasedOnDXMessage message)
+        {
+            if (BoardContext.Current.CurrentScreen == this)
+            {
+                BoardServerInterface.BoardServerInterface.AllocateBasedOnPattern(ScreenName, PageDesigner.ID);
+            }
         }
 
         public void UndoATO(Guid container)

@@ -195,6 +195,11 @@ namespace BoardServerInterface
             return Record("SaveDataEntry", screenName, container);
         }
 
+        public static ActionResponse AllocateBasedOnPattern(string screenName, Guid container)
+        {
+            return Record("AllocateBasedOnPattern", screenName, container);
+        }
+
         /// <summary>
         /// Hands a procedure to the client of another user.
         /// </summary>

@@ -79,6 +79,26 @@ namespace Procedures.Tests
             Assert.Empty(context.Filters.Pages[Db]);
         }
 
+        class Shown : BoardBaseClasses.IPagerControl, BoardBaseClasses.ITunerState
+        {
+            public int EntityIdx { get; set; }
+
+            public int ElementIdx { get; set; }
+        }
+
+        [Fact]
+        public void ApplyingASelectionKeepsOnlyThePagesAndTunersTheScreenShows()
+        {
+            ClientFilters filters = Filters(Selection(2, 1));
+            filters.Pages[Db] = new List<UserSelection> { Selection(1, 3), Selection(5, 1) };
+            var tuners = new List<BoardBaseClasses.ITunerState> { new Shown { EntityIdx = 2, ElementIdx = 2 }, new Shown { EntityIdx = 6, ElementIdx = 4 } };
+
+            ClientFilters applied = ClientFilters.CopySelectionKeepingPagersAndTunersWhenPossible(filters, new[] { new Shown { EntityIdx = 1 } }, tuners);
+
+            Assert.Equal("1:3 6:4", Describe(applied.Pages[Db]));
+            Assert.Equal(2, filters.Pages[Db].Count);
+        }
+
         [Fact]
         public void DataEntryTriggerSelectsEachCellThenRestoresTheSelection()
         {
