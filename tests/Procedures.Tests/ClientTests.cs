@@ -38,7 +38,7 @@ namespace Procedures.Tests
             List<Guid> received = ReceivedSenders();
             Guid sender = Guid.NewGuid();
             // The closing message box needs WPF.
-            Assert.ThrowsAny<Exception>(() => AutomaticProcedureGenerator.ExecuteBeamClusteringProcedure(new BeamClusteringModel(), Db, sender));
+            StopsAtWpfStep(() => AutomaticProcedureGenerator.ExecuteBeamClusteringProcedure(new BeamClusteringModel(), Db, sender));
             Assert.Equal(new object[] { Db, "Beam Clustering", Environment.UserName, true, true }, Last("BeamClustering").Arguments);
             Assert.Equal(new[] { sender }, received);
         }
@@ -47,8 +47,8 @@ namespace Procedures.Tests
         public void BackupAndRestoreAskTheServerForTheirDatabase()
         {
             // Each ends in client steps that need WPF.
-            Assert.ThrowsAny<Exception>(() => AutomaticProcedureGenerator.ExecuteBackupDatabaseProcedure(Db));
-            Assert.ThrowsAny<Exception>(() => AutomaticProcedureGenerator.ExecuteRestoreDatabaseProcedure("2026-12-01 10-00-00-000@@" + Db));
+            StopsAtWpfStep(() => AutomaticProcedureGenerator.ExecuteBackupDatabaseProcedure(Db));
+            StopsAtWpfStep(() => AutomaticProcedureGenerator.ExecuteRestoreDatabaseProcedure("2026-12-01 10-00-00-000@@" + Db));
             Assert.Equal(new[] { "BackupDatabase(Sales, Backup, " + Environment.UserName + ")", "RestoreDatabase(2026-12-01 10-00-00-000@@Sales, Restore, " + Environment.UserName + ")" },
                 Server.Requests.Select(r => r.ToString()));
         }
@@ -57,7 +57,7 @@ namespace Procedures.Tests
         public void DbVerifyAsksWithTheOptimizeFlagAndHandsItsMessageToTheManager()
         {
             // From the database manager, the verify view it refreshes needs WPF.
-            Assert.ThrowsAny<Exception>(() => AutomaticProcedureGenerator.ExecuteDBVerifyProcedure(Db, true));
+            StopsAtWpfStep(() => AutomaticProcedureGenerator.ExecuteDBVerifyProcedure(Db, true));
             Assert.Equal(new object[] { Db, "DB Verify", Environment.UserName, true }, Last("DBVerify").Arguments);
 
             var next = new CrawlerScanAction();

@@ -53,7 +53,7 @@ namespace Procedures.Tests
         public void BreakpointRunsTheDebugStepBeforeTheStep()
         {
             // The debug step needs the WPF client, which is missing here: the run stops in it.
-            Assert.ThrowsAny<Exception>(() => Run(new ExtractAllCubesAction(), new CrawlerScanAction { IsBreakpointEnabled = true }));
+            StopsAtWpfStep(() => Run(new ExtractAllCubesAction(), new CrawlerScanAction { IsBreakpointEnabled = true }));
             Assert.Equal(new[] { "ExtractAllCubes" }, Methods);
         }
 

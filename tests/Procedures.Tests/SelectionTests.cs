@@ -111,7 +111,7 @@ namespace Procedures.Tests
             runner.Context.Filters = Filters(Selection(1, 2));
             runner.Context.CallStack.Push(procedure.AdvancedObservableDataModel.ObservableDataModel[0]);
             // The last step refreshes the screen, which needs WPF.
-            Assert.ThrowsAny<Exception>(() => runner.Run());
+            StopsAtWpfStep(() => runner.Run());
 
             Assert.Equal("1:3 2:2", Describe(runner.Context.StoredSelections["seen"].Filters.Selections[Db]));
             Assert.Equal("1:2", Describe(runner.Context.Filters.Selections[Db]));

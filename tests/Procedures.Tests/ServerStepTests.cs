@@ -197,7 +197,7 @@ namespace Procedures.Tests
                 new List<AsciiDataReadProtocol> { new AsciiDataReadProtocol { Idx = 1, SelectedFile = new DataReaderFile { Path = "f.csv" } }, new AsciiDataReadProtocol { Idx = 2, BoardConnector = true, Log = true } },
                 new List<ODBCDataReadProtocol> { new ODBCDataReadProtocol { Idx = 3, OnErrorStop = true } });
             // The last step refreshes the client's protocol list, which needs WPF.
-            Assert.ThrowsAny<Exception>(() => AutomaticProcedureGenerator.ExecuteDataReadProcedure(queue, Db));
+            StopsAtWpfStep(() => AutomaticProcedureGenerator.ExecuteDataReadProcedure(queue, Db));
             Assert.Equal(new[] { "1 ASCII f.csv", "2 BOARDCONNECTOR ", "3 SQL " }, Server.Requests.Select(r => r.Arguments[3] + " " + r.Arguments[4] + " " + r.Arguments[5]));
         }
     }

@@ -64,6 +64,14 @@ namespace Procedures.Tests
 
         protected static ProcedureContext Run(params ISimpleAction[] steps) => Run(NewProcedure(steps));
 
+        /// <summary>
+        /// The run reached a client step, which needs the WPF assemblies that are missing here.
+        /// </summary>
+        protected static void StopsAtWpfStep(System.Action run)
+        {
+            Assert.StartsWith("Could not load file or assembly 'Presentation", Assert.Throws<System.IO.FileNotFoundException>(run).Message);
+        }
+
         protected static ServerRequest Last(string method) => Server.Requests.Last(r => r.Method == method);
 
         protected static List<string> Methods => Server.Requests.Select(r => r.Method).ToList();
