@@ -205,7 +205,7 @@ namespace Procedures.Action
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return ID.GetHashCode();
 		}
 
 		#endregion

@@ -85,9 +85,8 @@ namespace Procedures.Action
             //aggiorno le pagine secondarie come se un utente avesse selezionato il singolo elemento
             if (entitiesByPage.Any())
             {
-                // Cloned so the per-page updates do not change the caller's filters.
-                filters = Cloner.Clone(filters);
-
+                // The caller runs the procedure with these filters, so the pages are refined in
+                // them and the saved starting selection carries them to every cell.
                 entitiesByPage.ForEach(d =>
                 {
                     // Each page entity is refined to its current element, as if the user had

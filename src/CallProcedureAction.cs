@@ -240,10 +240,14 @@ namespace Procedures.Action
                 else
                     throw new BoardServerException(string.Format(Localize.Me("Cannot load procedure '{0}'.\r\nOnly database procedures or procedures in shared capsules are supported."), ProcedureToExecute.Description));
             }
+            catch (BoardServerException)
+            {
+                // The "unsupported type" errors thrown above keep their own message.
+                throw;
+            }
             catch
             {
-                // Every load error, including the "unsupported type" errors thrown above, is
-                // replaced here by this single message.
+                // Every other load error is replaced here by this single message.
                 throw new BoardServerException(string.Format(Localize.Me("Cannot load procedure '{0}'.\r\nTry to open the procedure with the editor and save it again."), ProcedureToExecute.Description));
             }
             // Recursion is detected only for a direct self-call with the same database and the

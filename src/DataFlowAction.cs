@@ -174,8 +174,8 @@ namespace Procedures.Action
 			
 			response.NextAction = context.Procedure.NextAction(this);
 
-			// The expression is written into the target block only for the server call and cleared
-			// afterwards; if the call throws, the algorithm stays set on the block.
+			// The expression is written into the target block only for the check and the server
+			// call, and cleared afterwards, also when either throws.
 			InfocubeBlock block = DataFlowLayout.GetBlockBasedOnLetter(DataFlowLayout.TargetLetter);
 
 			if ((block == null))
@@ -190,17 +190,19 @@ namespace Procedures.Action
 
 			block.Algorithm = DataFlowLayout.Expression;
 
-			
-			if (!DataFlowLayout.IsExecutable())
+			try
 			{
-				throw new BoardServerException(Localize.Me("This dataflow isn't executable."));
+				if (!DataFlowLayout.IsExecutable())
+				{
+					throw new BoardServerException(Localize.Me("This dataflow isn't executable."));
+				}
+
+				response.ServerResponse = BoardServerProcedureInterface.DataFlow(context, DatabaseName, DataFlowLayout.CoreLayout, LoopOverAllMembers, TryForceHBMPMode, BackCompatible);
 			}
-
-			
-
-			response.ServerResponse = BoardServerProcedureInterface.DataFlow(context, DatabaseName, DataFlowLayout.CoreLayout, LoopOverAllMembers, TryForceHBMPMode, BackCompatible);
-
-			block.Algorithm = null;
+			finally
+			{
+				block.Algorithm = null;
+			}
 
 			return response;
 		}

@@ -35,10 +35,10 @@ namespace Procedures.Action
             if (BoardContext.Current.CurrentScreen != null)
             {
                 WorkspaceCommands.GenerateExcel.Execute(FilePath, BoardContext.Current.MainWindow);
-                // The step is marked complete as soon as the command returns. With no current
-                // screen, OperationCompleted is never set here.
-                OperationCompleted = true;
             }
+            // The step is marked complete as soon as the command returns, or at once with no
+            // current screen to export.
+            OperationCompleted = true;
         }
 
         [XmlIgnore]

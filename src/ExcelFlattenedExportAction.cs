@@ -19,8 +19,8 @@ namespace Procedures.Action {
 		protected override void InteractiveStep(ProcedureContext context) {
 			if (BoardContext.Current.CurrentScreen != null) {
 				WorkspaceCommands.GenerateExcelPivot.Execute(FilePath, BoardContext.Current.MainWindow);
-				OperationCompleted = true;
 			}
+			OperationCompleted = true;
 		}
 
 

@@ -131,17 +131,18 @@ namespace Procedures.Action
 			}
 
 			// Setting a positive version with a cube names the output after the cube, e.g. cube
-			// "Sales" and version 2 give "Sales v2.txt"; otherwise the output name is cleared, so
-			// set Version after Cube and before any custom file name.
+			// "Sales" and version 2 give "Sales v2.txt", so set Version after Cube and before any
+			// custom file name; otherwise only a name made so for the previous version is cleared.
 			set
 			{
+				string madeName = (Cube != null) ? Cube.CubeExtended + " v" + _version + ".txt" : null;
 				_version = value;
 
 				if(value > 0 && Cube != null)
 				{
 					OutputFile = Cube.CubeExtended + " v" + value + ".txt";
 				}
-				else
+				else if(OutputFile == madeName)
 				{
 					OutputFile = string.Empty;
 				}

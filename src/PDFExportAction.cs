@@ -42,14 +42,23 @@ namespace Procedures.Action
                     changed = true;
                 }
 
-                DocumentGeneration.GeneratePDF(BoardContext.Current.CurrentScreen, this);
-
-                // The path is restored only when it was overridden. If GeneratePDF throws, this
-                // line is not reached and the screen keeps FilePath.
-                if (changed)
+                try
                 {
-                    BoardContext.Current.CurrentScreen.SavePDFFilePath = tempPath;
+                    DocumentGeneration.GeneratePDF(BoardContext.Current.CurrentScreen, this);
                 }
+                finally
+                {
+                    // The old path is put back whenever it was overridden, even if generation throws.
+                    if (changed)
+                    {
+                        BoardContext.Current.CurrentScreen.SavePDFFilePath = tempPath;
+                    }
+                }
+            }
+            else
+            {
+                // With no screen there is nothing to generate, and nothing to wait for.
+                OperationCompleted = true;
             }
         }
 

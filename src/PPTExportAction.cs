@@ -39,14 +39,23 @@ namespace Procedures.Action
                     changed = true;
                 }
 
-                DocumentGeneration.GeneratePPT(BoardContext.Current.CurrentScreen, this);
-
-                // The previous PPT path, which may be null, is restored only after GeneratePPT
-                // returns normally. An exception leaves FilePath on the screen.
-                if (changed)
+                try
                 {
-                    BoardContext.Current.CurrentScreen.SavePPTFilePath = tempPath;
+                    DocumentGeneration.GeneratePPT(BoardContext.Current.CurrentScreen, this);
                 }
+                finally
+                {
+                    // The old path is put back whenever it was overridden, even if generation throws.
+                    if (changed)
+                    {
+                        BoardContext.Current.CurrentScreen.SavePPTFilePath = tempPath;
+                    }
+                }
+            }
+            else
+            {
+                // With no screen there is nothing to generate, and nothing to wait for.
+                OperationCompleted = true;
             }
         }
 

@@ -41,14 +41,23 @@ namespace Procedures.Action
                     changed = true;
                 }
 
-                DocumentGeneration.GenerateRTF(BoardContext.Current.CurrentScreen, this);
-
-                // The old RTF path is restored only if GenerateRTF returns normally. An exception
-                // leaves FilePath on the screen.
-                if (changed)
+                try
                 {
-                    BoardContext.Current.CurrentScreen.SaveRTFFilePath = tempPath;
+                    DocumentGeneration.GenerateRTF(BoardContext.Current.CurrentScreen, this);
                 }
+                finally
+                {
+                    // The old path is put back whenever it was overridden, even if generation throws.
+                    if (changed)
+                    {
+                        BoardContext.Current.CurrentScreen.SaveRTFFilePath = tempPath;
+                    }
+                }
+            }
+            else
+            {
+                // With no screen there is nothing to generate, and nothing to wait for.
+                OperationCompleted = true;
             }
         }
 

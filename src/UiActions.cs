@@ -16,6 +16,7 @@ using System.Windows.Threading;
 using System.Windows.Markup;
 using System.Runtime.Serialization;
 using System.Web;
+using System.Xaml;
 using BoardServerInterface;
 
 namespace Procedures.Action
@@ -122,7 +123,7 @@ namespace Procedures.Action
 				throw new BoardServerException(StepFailedMessage);
 			}
 
-			if (this is ISyncronizedAction)
+			if (this is ISyncronizedAction && Application.Current != null)
 			{
 				while (!((ISyncronizedAction)this).OperationCompleted)
 				{
@@ -343,7 +344,7 @@ namespace Procedures.Action
 			get
 			{
                 string ret = (_htmlEncode) ? HttpUtility.HtmlDecode(FullActionSerialized) : FullActionSerialized;
-				return (IWebCompatibleAction)System.Windows.Markup.XamlReader.Parse(ret);
+				return (IWebCompatibleAction)System.Windows.Markup.XamlReader.Load(new XamlXmlReader(new System.IO.StringReader(ret), ActionTypes));
 			}
 			set
 			{
@@ -352,6 +353,30 @@ namespace Procedures.Action
 		}
 
         public ActionWebWrapper() : base() { }
+
+		static readonly XamlSchemaContext ActionTypes = new ActionTypesSchemaContext();
+
+		/// <summary>
+		/// Resolves only the types a serialized action is made of (this library's own, the XAML
+		/// language's, plain values and collections) and no factory method or constructor
+		/// arguments, so received markup can create no other object and call no other code.
+		/// </summary>
+		class ActionTypesSchemaContext : XamlSchemaContext
+		{
+			protected override XamlType GetXamlType(string xamlNamespace, string name, params XamlType[] typeArguments)
+			{
+				XamlType type = base.GetXamlType(xamlNamespace, name, typeArguments);
+				Type t = type?.UnderlyingType;
+				bool known = t == null || XamlLanguage.XamlNamespaces.Contains(xamlNamespace) || t.Assembly == typeof(ActionWebWrapper).Assembly
+					|| (t.Assembly == typeof(object).Assembly && (t.IsValueType || t == typeof(string) || t.Namespace == "System.Collections" || t.Namespace == "System.Collections.Generic"));
+				return known ? type : null;
+			}
+
+			public override XamlDirective GetXamlDirective(string xamlNamespace, string name)
+			{
+				return name == "FactoryMethod" || name == "Arguments" ? null : base.GetXamlDirective(xamlNamespace, name);
+			}
+		}
 
 		/// <summary>
 		/// Constructor that deep clone the action
@@ -754,8 +779,8 @@ namespace Procedures.Action
 			if (BoardContext.Current.CurrentScreen != null)
 			{
 				BoardClientLibrary.WorkspaceCommands.GenerateExcelWithFormulas.Execute(FilePath, BoardContext.Current.MainWindow);
-				OperationCompleted = true;
 			}
+			OperationCompleted = true;
 		}
 
 

@@ -39,14 +39,23 @@ namespace Procedures.Action
                     changed = true;
                 }
 
-                DocumentGeneration.GenerateWord(BoardContext.Current.CurrentScreen, this);
-
-                // The old Word path, which may be null, is restored only after GenerateWord
-                // returns normally. An exception skips the restore.
-                if (changed)
+                try
                 {
-                    BoardContext.Current.CurrentScreen.SaveDocFilePath = tempPath;
+                    DocumentGeneration.GenerateWord(BoardContext.Current.CurrentScreen, this);
                 }
+                finally
+                {
+                    // The old path is put back whenever it was overridden, even if generation throws.
+                    if (changed)
+                    {
+                        BoardContext.Current.CurrentScreen.SaveDocFilePath = tempPath;
+                    }
+                }
+            }
+            else
+            {
+                // With no screen there is nothing to generate, and nothing to wait for.
+                OperationCompleted = true;
             }
         }
 

@@ -36,14 +36,23 @@ namespace Procedures.Action
                     changed = true;
                 }
 
-                DocumentGeneration.GenerateXPS(BoardContext.Current.CurrentScreen, this);
-
-                // The old XPS path is put back only on a normal return from GenerateXPS. An
-                // exception skips this restore.
-                if (changed)
+                try
                 {
-                    BoardContext.Current.CurrentScreen.SaveXPSFilePath = tempPath;
+                    DocumentGeneration.GenerateXPS(BoardContext.Current.CurrentScreen, this);
                 }
+                finally
+                {
+                    // The old path is put back whenever it was overridden, even if generation throws.
+                    if (changed)
+                    {
+                        BoardContext.Current.CurrentScreen.SaveXPSFilePath = tempPath;
+                    }
+                }
+            }
+            else
+            {
+                // With no screen there is nothing to generate, and nothing to wait for.
+                OperationCompleted = true;
             }
         }
 

@@ -105,16 +105,18 @@ namespace Procedures.Tests
             Procedure procedure = NewProcedure(new SaveCurrentSelectionAction { SaveName = "seen" });
             var cell = new DataEntryCell();
             cell.Selections.AddRange(new[] { new TypedPair<int, int>(1, 1), new TypedPair<int, int>(1, 3), new TypedPair<int, int>(2, 2) });
-            procedure.UpdateProcedureForDataEntryTrigger(Db, new[] { cell }, new ClientFilters(), new List<LayoutEntityByPage>(), BoardBaseClasses.BoardContext.Current.GetDataDictionary);
+            ClientFilters filters = Filters(Selection(1, 2));
+            var page = new LayoutEntityByPage { EntityIdx = 2, CurrentElementIdx = 1 };
+            procedure.UpdateProcedureForDataEntryTrigger(Db, new[] { cell }, filters, new List<LayoutEntityByPage> { page }, BoardBaseClasses.BoardContext.Current.GetDataDictionary);
 
             var runner = new ServerProcedureRunner(procedure);
-            runner.Context.Filters = Filters(Selection(1, 2));
+            runner.Context.Filters = filters;
             runner.Context.CallStack.Push(procedure.AdvancedObservableDataModel.ObservableDataModel[0]);
             // The last step refreshes the screen, which needs WPF.
             StopsAtWpfStep(() => runner.Run());
 
             Assert.Equal("1:3 2:2", Describe(runner.Context.StoredSelections["seen"].Filters.Selections[Db]));
-            Assert.Equal("1:2", Describe(runner.Context.Filters.Selections[Db]));
+            Assert.Equal("1:2 2:1", Describe(runner.Context.Filters.Selections[Db]));
         }
     }
 }

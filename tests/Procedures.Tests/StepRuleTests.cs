@@ -17,6 +17,9 @@ namespace Procedures.Tests
             Assert.Equal("Amount v3.txt", step.OutputFile);
             step.Version = 0;
             Assert.Equal(string.Empty, step.OutputFile);
+            step.OutputFile = "mine.txt";
+            step.Version = 0;
+            Assert.Equal("mine.txt", step.OutputFile);
         }
 
         [Fact]
