@@ -26,11 +26,9 @@ namespace Procedures.Action
             procedure.Name = Guid.NewGuid().ToString();
             // The original first group is the body re-run for each changed cell; the procedure
             // must have at least one group or this throws.
-            ActionsGroup firstGroup =
-
-                (ActionsGroup)procedure.AdvancedObservableDataModel.ObservableDataModel[0];
+            ActionsGroup firstGroup = procedure.AdvancedObservableDataModel.ObservableDataModel[0];
             // The current selection is saved first so it can be restored after each cell's pass.
-            var selectionGroup = (ActionsGroup)Activator.CreateInstance(typeof(ActionsGroup));
+            var selectionGroup = new ActionsGroup();
             selectionGroup.Description = "New Main";
             
             //salvo al volo la selezione di partenza

@@ -142,13 +142,12 @@ namespace Procedures.Action
                 return;
             }
 
-            // step 1, load the screen (GoToScreenCommand).
-            RibbonCommand rc = WorkspaceCommands.GoToScreen;
+            // Load the screen (GoToScreenCommand).
             ObjectValueCommandParameter parameter = new ObjectValueCommandParameter();
             // PreviewValue is set to true on the command parameter before the command runs.
             parameter.PreviewValue = true;
             parameter.Value = this.GoToScreenID;
-            rc.Execute(parameter, BoardContext.Current.MainWindow);
+            WorkspaceCommands.GoToScreen.Execute(parameter, BoardContext.Current.MainWindow);
         }
 
         protected override ProcedureActionResponse PostInteractiveStep(ProcedureContext context)

@@ -266,13 +266,12 @@ namespace Procedures.Action
             procedureRunner.Context.ATOContainer = context.ATOContainer;
             procedureRunner.Context.SessionID = context.SessionID;
 
-            AbstractProcedureRunner apr = procedureRunner as AbstractProcedureRunner;
-            apr.Context.User = context.User;
-            apr.Context.CanExecuteSecurityCriticalProcedures = context.CanExecuteSecurityCriticalProcedures;
-            apr.Context.CapsulePath = context.CapsulePath;
-            apr.Context.CapsuleLocation = context.CapsuleLocation;
-            apr.Context.LastCapsuleUsed = context.LastCapsuleUsed;
-            apr.Context.LastScreenUsed = context.LastScreenUsed;
+            procedureRunner.Context.User = context.User;
+            procedureRunner.Context.CanExecuteSecurityCriticalProcedures = context.CanExecuteSecurityCriticalProcedures;
+            procedureRunner.Context.CapsulePath = context.CapsulePath;
+            procedureRunner.Context.CapsuleLocation = context.CapsuleLocation;
+            procedureRunner.Context.LastCapsuleUsed = context.LastCapsuleUsed;
+            procedureRunner.Context.LastScreenUsed = context.LastScreenUsed;
 
             // The caller is resumed through a RestartProcedureAction placed at the bottom of the
             // callee's stack, so it runs after the callee's own actions.
@@ -305,12 +304,12 @@ namespace Procedures.Action
 
                 // The return action goes on before the first action, so it sits below it and runs
                 // last.
-                apr.Context.CallStack.Push(returnAction);
+                procedureRunner.Context.CallStack.Push(returnAction);
             }
 
             // The callee starts at the first group of its data model. An empty model would throw
             // here.
-            apr.Context.CallStack.Push(apr.Context.Procedure.AdvancedObservableDataModel.ObservableDataModel[0]);
+            procedureRunner.Context.CallStack.Push(procedureRunner.Context.Procedure.AdvancedObservableDataModel.ObservableDataModel[0]);
 
             var backgroundWorker = new BoardBackgroundWorker<AbstractProcedureRunner, String>();
             backgroundWorker.DoWork += (sender, e) => e.Argument.Run();
@@ -324,9 +323,9 @@ namespace Procedures.Action
             };
 
 
-            backgroundWorker.RunWorkerAsync(apr);
+            backgroundWorker.RunWorkerAsync(procedureRunner);
             // Blocks until the child runner has initialized, polling every 250 ms with no timeout.
-            while (!apr.IsInitialized)
+            while (!procedureRunner.IsInitialized)
             {
                 Thread.Sleep(250);
             }
@@ -437,20 +436,19 @@ namespace Procedures.Action
             ClientFilters filtersToUse = CopyCurrentFilters == true ? Cloner.Clone(context.Filters) : pcontext.Filters;
 
             ServerProcedureRunner procedureRunner = new ServerProcedureRunner(pcontext.Procedure);
-            AbstractProcedureRunner apr = procedureRunner as AbstractProcedureRunner;
-            apr.Context = pcontext;
-            apr.Context.ATOContainer = context.ATOContainer;
-            apr.Context.Filters = filtersToUse;
-            apr.Context.User = context.User;
-            apr.Context.CanExecuteSecurityCriticalProcedures = context.CanExecuteSecurityCriticalProcedures;
-            apr.Context.CapsulePath = context.CapsulePath;
-            apr.Context.CapsuleLocation = context.CapsuleLocation;
+            procedureRunner.Context = pcontext;
+            procedureRunner.Context.ATOContainer = context.ATOContainer;
+            procedureRunner.Context.Filters = filtersToUse;
+            procedureRunner.Context.User = context.User;
+            procedureRunner.Context.CanExecuteSecurityCriticalProcedures = context.CanExecuteSecurityCriticalProcedures;
+            procedureRunner.Context.CapsulePath = context.CapsulePath;
+            procedureRunner.Context.CapsuleLocation = context.CapsuleLocation;
 
             // If there are no more actions in the parent procedure, the procedure
             // would not be restored.
             // To prevent this, we add a placeholder action to be executed.
-            if (apr.Context.CallStack.Count == 0)
-                apr.Context.CallStack.Push(new PlaceholderAction() { DatabaseName = apr.Context.Procedure.DefaultDatabase });
+            if (procedureRunner.Context.CallStack.Count == 0)
+                procedureRunner.Context.CallStack.Push(new PlaceholderAction() { DatabaseName = procedureRunner.Context.Procedure.DefaultDatabase });
 
             var backgroundWorker = new BoardBackgroundWorker<AbstractProcedureRunner, String>();
             backgroundWorker.DoWork += (sender, e) => e.Argument.Run();
@@ -464,8 +462,8 @@ namespace Procedures.Action
             };
 
 
-            backgroundWorker.RunWorkerAsync(apr);
-            while (!apr.IsInitialized)
+            backgroundWorker.RunWorkerAsync(procedureRunner);
+            while (!procedureRunner.IsInitialized)
             {
                 Thread.Sleep(250);
             }

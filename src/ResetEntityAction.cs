@@ -86,7 +86,7 @@ namespace Procedures.Action {
 				NextAction = context.Procedure.NextAction(this)
 			};
 
-			res.ServerResponse = res.ServerResponse = BoardServerProcedureInterface.Selection(context, DatabaseName, context.Procedure.Description, context.User, RunResetAsAdministrator);
+			res.ServerResponse = BoardServerProcedureInterface.Selection(context, DatabaseName, context.Procedure.Description, context.User, RunResetAsAdministrator);
 			
 			return res;
 		}
@@ -122,8 +122,7 @@ namespace Procedures.Action {
 
 
 			var entList = BoardServerProcedureInterface.GetEntitiesByTree(context, DatabaseName, context.User, context.Procedure.Description, Entity.EntityIdx);
-			foreach (var enItem in entList) {
-				var entItem = enItem;
+			foreach (var entItem in entList) {
 				if (context.Filters.Selections.ContainsKey(DatabaseName) && context.Filters.Selections[DatabaseName] != null)
 					context.Filters.Selections[DatabaseName].RemoveAll(x => x.EntityIdx == entItem);
 				if (context.Filters.Pages.ContainsKey(DatabaseName) && context.Filters.Pages[DatabaseName] != null)
@@ -135,7 +134,7 @@ namespace Procedures.Action {
 				NextAction = context.Procedure.NextAction(this)
 			};
 
-			res.ServerResponse = res.ServerResponse = BoardServerProcedureInterface.Selection(context, DatabaseName, context.Procedure.Description, context.User, RunResetTreeAsAdministrator);
+			res.ServerResponse = BoardServerProcedureInterface.Selection(context, DatabaseName, context.Procedure.Description, context.User, RunResetTreeAsAdministrator);
 
 			return res;
 		}

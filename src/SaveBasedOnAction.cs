@@ -24,7 +24,7 @@ namespace Procedures.Action
         {
             // The allocation is only requested through the messenger. The base PostInteractiveStep
             // then waits for RunningDataEntries to reach zero before continuing.
-            GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<PerformDataEntryBasedOnDXMessage>(new PerformDataEntryBasedOnDXMessage());  
+            Messenger.Default.Send(new PerformDataEntryBasedOnDXMessage());  
          }         
 	}
 }
