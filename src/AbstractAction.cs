@@ -181,7 +181,7 @@ namespace Procedures.Action
 		/// <returns></returns>
 		public virtual ProcedureExecutionSide GetProcedureExecutionSide()
 		{
-			return ProcedureExecutionSide.UnSpecified; ;
+			return ProcedureExecutionSide.UnSpecified;
 		}
 
 		public ProcedureActionResponse ExitProcedure(ProcedureContext context)

@@ -410,7 +410,7 @@ namespace Procedures.Action
                                                  {
                                                      Name = Guid.NewGuid().ToString(),
                                                      Description = Localize.Me("SendMessageToClient"),
-                                                     ProcedureWindowEnum = default(ProcedureWindowEnum),
+                                                     ProcedureWindowEnum = ProcedureWindowEnum.Progress,
                                                      ProcedureBehaviour = ProcedureBehaviours.ExecuteAndForget
                                                  };
 

@@ -50,7 +50,7 @@ namespace Procedures.Action
 		{
 			get
 			{
-				if ((Cube == null))
+				if (Cube == null)
 				{
 					return string.Empty;
 				}
@@ -62,14 +62,14 @@ namespace Procedures.Action
 			// DatabaseName is available, and an unknown name leaves Cube unchanged.
 			set
 			{
-				if ((!BoardContext.Current.IsServer))
+				if (!BoardContext.Current.IsServer)
 				{
-					if ((BoardContext.Current.AvailableDatabases.Contains(DatabaseName)))
+					if (BoardContext.Current.AvailableDatabases.Contains(DatabaseName))
 					{
 						// Select the desired extended cube name
 						Cube _selectedCubeFromName = BoardContext.Current.GetDataDictionary(DatabaseName).Cubes.Find((Cube x) => x.Extended == value);
 						
-						if ((_selectedCubeFromName != null))
+						if (_selectedCubeFromName != null)
 						{
 							Cube = new CubeParameter(_selectedCubeFromName);
 						}
@@ -184,7 +184,7 @@ namespace Procedures.Action
 
 			var _cubeNow = dd.GetCube(_cube.CubeName);
 
-			if ((_cubeNow != null))
+			if (_cubeNow != null)
 			{
 				_cube.CubeExtended = _cubeNow.Extended;
 			}

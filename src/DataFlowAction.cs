@@ -30,7 +30,7 @@ namespace Procedures.Action
 		protected bool? _BackCompatible = null;
 		bool _TryForceHBMPMode = false;
 
-		[System.ComponentModel.DefaultValueAttribute(false)]
+		[DefaultValue(false)]
 		public bool TryForceHBMPMode
 		{
 			get { return _TryForceHBMPMode; }
@@ -42,7 +42,7 @@ namespace Procedures.Action
 		}
 
 
-        [System.ComponentModel.DefaultValueAttribute(null)]
+        [DefaultValue(null)]
         public virtual bool BackCompatible
         {
             // An unset value counts as true here, so actions saved without the flag keep the
@@ -58,7 +58,7 @@ namespace Procedures.Action
         /// <summary>
         /// Write-only: the value is dropped and only the change is signalled.
         /// </summary>
-        [System.ComponentModel.DefaultValueAttribute(RamBoosterLevel.none)]
+        [DefaultValue(RamBoosterLevel.none)]
         [Obsolete]
         public RamBoosterLevel RAMBoost
         {
@@ -68,7 +68,7 @@ namespace Procedures.Action
             }
         }
 
-		[System.ComponentModel.DefaultValueAttribute(false)]
+		[DefaultValue(false)]
 		public bool LoopOverAllMembers
 		{
 			get
@@ -95,7 +95,7 @@ namespace Procedures.Action
 
 			set 
 			{ 
-				if ((value != null))
+				if (value != null)
 				{
 					// A null name is ignored; the layout keeps its current database.
 					DataFlowLayout.CoreLayout.SetNewDatabaseWithoutResetting(value);
@@ -115,7 +115,7 @@ namespace Procedures.Action
 		{
 			get
 			{
-				if ((_dataFlowLayout == null))
+				if (_dataFlowLayout == null)
 				{ 
 					_dataFlowLayout = new BoardSharedStructures.DataFlowLayout();
 				}
@@ -131,7 +131,7 @@ namespace Procedures.Action
 			{
 				_dataFlowLayout = value;
 
-				if ((_dataFlowLayout != null))
+				if (_dataFlowLayout != null)
 				{ 
 					_dataFlowLayout.CoreLayout.Blocks.ToList().ForEach(block => block.Value.AllowChanges = false);
 				}
@@ -178,7 +178,7 @@ namespace Procedures.Action
 			// call, and cleared afterwards, also when either throws.
 			InfocubeBlock block = DataFlowLayout.GetBlockBasedOnLetter(DataFlowLayout.TargetLetter);
 
-			if ((block == null))
+			if (block == null)
 			{
 				throw new BoardServerException(Localize.Me("Unable to find target block."));
 			}

@@ -24,7 +24,7 @@ namespace Procedures.Action
             BackCompatible = false;
         }
 
-        [System.ComponentModel.DefaultValueAttribute(false)]
+        [DefaultValue(false)]
         public override bool BackCompatible
         {
             get { return _BackCompatible ?? false; }
