@@ -39,22 +39,22 @@ namespace Procedures.Action
             // trigger never interrupts the data entry that fired it.
             try
             {
-                TypedPair<Procedure, String> procedureDataByString = BoardCapsuleManager.CapsuleManager.LoadProcedure(cps, cp);
+                TypedPair<Procedure, String> procedureAndXml = BoardCapsuleManager.CapsuleManager.LoadProcedure(cps, cp);
 
                 // A null result means the procedure could not be loaded from the capsule; nothing
                 // runs.
-                if (procedureDataByString == null)
+                if (procedureAndXml == null)
                 {
                     return;
                 }
 
                 // The loaded procedure is rewritten in place, gaining a leading group that selects
                 // each changed cell before running the original first group.
-                Procedure copiedProcedure = procedureDataByString.First.UpdateProcedureForDataEntryTrigger(dbName, changedCells, filters, entitiesByPage, BoardContext.Current.GetDataDictionary);             
+                Procedure updatedProcedure = procedureAndXml.First.UpdateProcedureForDataEntryTrigger(dbName, changedCells, filters, entitiesByPage, BoardContext.Current.GetDataDictionary);             
 
                 // The caller's container is passed so progress attaches to the data entry view;
                 // the final false matches every other call here.
-                ClientProcedureRunner.RunProcedure(copiedProcedure, filters, myContainer, false);
+                ClientProcedureRunner.RunProcedure(updatedProcedure, filters, myContainer, false);
             }
             catch { }
         }

@@ -67,11 +67,11 @@ namespace Procedures.Action
 					if (BoardContext.Current.AvailableDatabases.Contains(DatabaseName))
 					{
 						// Select the desired extended cube name
-						Cube _selectedCubeFromName = BoardContext.Current.GetDataDictionary(DatabaseName).Cubes.Find((Cube x) => x.Extended == value);
+						Cube selectedCubeFromName = BoardContext.Current.GetDataDictionary(DatabaseName).Cubes.Find((Cube x) => x.Extended == value);
 						
-						if (_selectedCubeFromName != null)
+						if (selectedCubeFromName != null)
 						{
-							Cube = new CubeParameter(_selectedCubeFromName);
+							Cube = new CubeParameter(selectedCubeFromName);
 						}
 					}
 				}
@@ -147,23 +147,23 @@ namespace Procedures.Action
         {
             get
 			{
-				StringBuilder Det = new StringBuilder();
+				StringBuilder detail = new StringBuilder();
 
                 if (_cube != null)
                 {
-					Det.Append(_cube.ToString());
+					detail.Append(_cube.ToString());
 
 					if (UseFiltersOnAlign)
 					{ 
-						Det.Append(" (");
+						detail.Append(" (");
 
-						Det.Append(Localize.Me("Use current selection"));
+						detail.Append(Localize.Me("Use current selection"));
 
-						Det.Append(")");
+						detail.Append(")");
 					}
                 }
 
-				return Det.ToString();
+				return detail.ToString();
             }
 
             // Detail is computed; the empty setter lets serializers and bindings assign it without
@@ -182,11 +182,11 @@ namespace Procedures.Action
 				return string.Empty;
 			}
 
-			var _cubeNow = dd.GetCube(_cube.CubeName);
+			var cubeNow = dd.GetCube(_cube.CubeName);
 
-			if (_cubeNow != null)
+			if (cubeNow != null)
 			{
-				_cube.CubeExtended = _cubeNow.Extended;
+				_cube.CubeExtended = cubeNow.Extended;
 			}
 
 			return Detail;

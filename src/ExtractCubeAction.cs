@@ -114,11 +114,11 @@ namespace Procedures.Action
 				return string.Empty;
 			}
 
-			Cube _cubeNow = dd.GetCube(_cube.CubeName);
+			Cube cubeNow = dd.GetCube(_cube.CubeName);
 
-			if(_cubeNow != null)
+			if(cubeNow != null)
 			{
-				_cube.CubeExtended = _cubeNow.Extended;
+				_cube.CubeExtended = cubeNow.Extended;
 			}
 			return Detail;
 		}

@@ -65,11 +65,11 @@ namespace Procedures.Action
 				return string.Empty;
 			}
 
-			Entity _entityNow = dd.GetEntity(_entity.EntityIdx);
+			Entity entityNow = dd.GetEntity(_entity.EntityIdx);
 
-			if(_entityNow != null)
+			if(entityNow != null)
 			{
-				_entity.EntityExtended = _entityNow.Extended;				
+				_entity.EntityExtended = entityNow.Extended;				
 			}
 
 			return Detail;
