@@ -26,7 +26,7 @@ namespace Procedures.Action
 		{
 			get
 			{
-				//for retro compatibility (from version 6.5.8) , generate a GUID for actions coming welcome from older .capsule files
+				//for retro compatibility (from version 6.5.8) , generate a GUID for actions coming from older .capsule files
 				if (m_id == Guid.Empty)
 				{
 					m_id = Guid.NewGuid();

@@ -169,7 +169,7 @@ namespace Procedures.Action
         /// <param name="database">Database di riferimento</param>
         /// <param name="capsulePath">Capsule di riferimento</param>
         /// <param name="self">True se si sovrascrive la finestra corrente (azione di go to, non di drill)</param>
-        public static void ExecuteGotoScreen(System.Guid screenGuid, String database, String capsulePath, Boolean self) 
+        public static void ExecuteGotoScreen(Guid screenGuid, String database, String capsulePath, Boolean self) 
         {
             try
             {
